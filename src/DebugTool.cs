@@ -1,0 +1,25 @@
+using UnityEngine;
+using Boo.Lang.Runtime;
+
+public class DebugTool : InventoryHandheld
+{
+	int NewName = 5;
+
+	public override void FirePrimary ()
+	{
+		BasicFunctions.TraceObject HitObject = Owner.CameraTrace(10);
+		WorldBlock Result = null;
+		if (HitObject.HitObject != null)
+		{
+			Result = (WorldBlock)HitObject.HitObject.GetComponent(typeof(WorldBlock));
+			if (Result != null)
+			{
+				// Names run Block5, Block10, Block15 and so on, and the counter only advances when
+				// a block is actually renamed.
+				Result.name = RuntimeServices.op_Addition("Block", NewName);
+				Debug.Log(RuntimeServices.op_Addition("Changed block name to ", Result.name));
+				NewName += 5;
+			}
+		}
+	}
+}

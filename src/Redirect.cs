@@ -1,0 +1,8 @@
+using UnityEngine;
+[System.Serializable]
+public class Redirect : MonoBehaviour {
+	public GameObject DirectTo;
+	
+	public virtual void Main () {
+	}
+}

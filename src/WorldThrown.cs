@@ -1,0 +1,52 @@
+using UnityEngine;
+using System;
+[Serializable]
+public class WorldThrown : WorldItem
+{
+	public bool Hit;
+	public bool Stick = true;
+	public bool ShouldCol;
+	public BasicFunctions.DamageClass Damage;
+	private bool Colliding;
+	
+	public override void Update()
+	{
+		Vector3 target = rigidbody.velocity;
+
+		if (!Hit && target != Vector3.zero)
+		{
+			transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(target), Time.deltaTime * 100);
+
+		}
+	}
+	public override void OnCollisionEnter(Collision Col)
+	{
+		
+		
+		BasicFunctions Dmg = null;
+		Colliding = true;
+		// Only the first contact sticks and deals damage; later collisions do nothing.
+		if (!Hit)
+		{
+			Hit = true;
+			if (Stick == true)
+			{
+				rigidbody.isKinematic = true;
+				// Pushing 0.3 along forward embeds the tip in the target; Update keeps forward
+				// aligned with velocity.
+				transform.position = transform.position + (transform.forward * 0.3f);
+				transform.parent = Col.transform;
+			}
+			collider.isTrigger = !ShouldCol;
+			
+			Dmg = (BasicFunctions)Col.gameObject.GetComponent(typeof(BasicFunctions));
+			if(Dmg != null)Dmg.TakeDamage(Damage);
+
+		}
+		
+	}
+	public override void Use(PlayerMechanics User)
+	{
+		GetPickedUp(User);
+	}
+}
