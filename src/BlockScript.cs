@@ -69,14 +69,14 @@ public class BlockScript : ActionBase
         DebugName = 5;
     }
 
-    public override void Update()
+    public virtual void Update()
     {
         // Reset every frame so CheckIntegrity runs at most once per block per frame, which stops
         // two blocks from re-checking each other over and over.
         Checked = 0;
     }
 
-    public override void OnTriggerStay(Collider other)
+    public virtual void OnTriggerStay(Collider other)
     {
         // Any trigger contact whose root is tagged "CustomLand" marks the block as grounded, and
         // it never becomes ungrounded after that. Every other contact counts as a ghost overlap.
@@ -90,7 +90,7 @@ public class BlockScript : ActionBase
         }
     }
 
-    public override void OnTriggerExit(Collider other)
+    public virtual void OnTriggerExit(Collider other)
     {
         // Leaving any single collider clears GhostHit, even while other colliders still overlap.
         GhostHit = false;
@@ -100,12 +100,12 @@ public class BlockScript : ActionBase
     /// Deals damage equal to the current Health, so ItemBase.GetHit takes Health to zero and runs
     /// the death path. The reason string is not used.
     /// </summary>
-    public override void BreakBlock(String reason)
+    public virtual void BreakBlock(String reason)
     {
         ((ItemBase)this.GetComponent(typeof(ItemBase))).GetHit(((ItemBase)this.GetComponent(typeof(ItemBase))).Health, DamageType.None);
     }
 
-    public override void OnSpawn()
+    public virtual void OnSpawn()
     {
         if (!Grounded)
         {
@@ -117,7 +117,7 @@ public class BlockScript : ActionBase
     /// GroundLinks is rebuilt from scratch and then searched outward until a grounded block turns
     /// up or the search stops growing.
     /// </summary>
-    public override void CheckIntegrity()
+    public virtual void CheckIntegrity()
     {
         if (Checked == 0)
         {
@@ -128,7 +128,7 @@ public class BlockScript : ActionBase
         }
     }
 
-    public override void GetFaces()
+    public virtual void GetFaces()
     {
        
 
@@ -147,7 +147,7 @@ public class BlockScript : ActionBase
         AddToList(TouchingFaces, GroundLinks);
     }
 
-    public override void GetGround()
+    public virtual void GetGround()
     {
         if (!Grounded)
         {
@@ -178,7 +178,7 @@ public class BlockScript : ActionBase
     /// blocks added during the loop are expanded in the same pass. A pass that adds nothing means
     /// the whole connected cluster holds no grounded block.
     /// </summary>
-    public override void ExpandSearch()
+    public virtual void ExpandSearch()
     {
         int Expandions = 0;
         for (int i = 0; i < GroundLinks.Count; i++)
@@ -202,7 +202,7 @@ public class BlockScript : ActionBase
     /// Appends only blocks that are not null and not already listed, and returns how many were
     /// added. Duplicate-free lists are what let ExpandSearch end.
     /// </summary>
-    public override int AddToList(List<BlockScript> ListToAdd, List<BlockScript> MyList)
+    public virtual int AddToList(List<BlockScript> ListToAdd, List<BlockScript> MyList)
     {
         int wat = 0;
         for (int i = 0; i < ListToAdd.Count; i++)
@@ -216,7 +216,7 @@ public class BlockScript : ActionBase
         return wat;
     }
 
-    public override void CleanList(List<BlockScript> MyList)
+    public virtual void CleanList(List<BlockScript> MyList)
     {
         for (int i = 0; i < MyList.Count; i++)
         {
@@ -228,7 +228,7 @@ public class BlockScript : ActionBase
         }
     }
 
-    public override void RemoveBlock()
+    public virtual void RemoveBlock()
     {
         if (!Dead)
         {
@@ -250,7 +250,7 @@ public class BlockScript : ActionBase
     /// A hit on an object carrying a Redirect is reported as its DirectTo object, so child
     /// colliders resolve to the owning block.
     /// </summary>
-    public override void Trace(Vector3 StartPos, Vector3 Direction, float Distance)
+    public virtual void Trace(Vector3 StartPos, Vector3 Direction, float Distance)
     {
         Redirect hitRedirect = null;
         Ray ray = new Ray(StartPos, Direction);
@@ -278,7 +278,7 @@ public class BlockScript : ActionBase
     /// the order down, up, left, right, forward, back. A slot stays null when the ray hits nothing
     /// or hits a non-block.
     /// </summary>
-    public override void TraceAll()
+    public virtual void TraceAll()
     {
         HitAll = new BlockScript[6];
         Trace(((Rigidbody)this.GetComponent(typeof(Rigidbody))).position, -this.transform.up, ((BoxCollider)this.GetComponent(typeof(BoxCollider))).size.y / 2 + .1f);
@@ -309,7 +309,7 @@ public class BlockScript : ActionBase
         { HitAll[5] = (BlockScript)HitObject.GetComponent(typeof(BlockScript)); }
     }
 
-    public override void TraceGround(Vector3 StartPos, Vector3 Direction, float Distance)
+    public virtual void TraceGround(Vector3 StartPos, Vector3 Direction, float Distance)
     {
         Debug.Log("OrangeJuice");
         // The layer bitmask is used as it stands, and only colliders on that layer count.
@@ -425,7 +425,7 @@ public class BlockScript : ActionBase
     {
     }
 
-    public override void CameraTrace()
+    public virtual void CameraTrace()
     {
 
         Redirect hitRedirect = null;

@@ -83,7 +83,7 @@ public class InventoryBlock : InventoryItem
             Network.Destroy(Pivot.gameObject);
         }
     }
-    public override Boolean PosGhost()
+    public virtual Boolean PosGhost()
     {
         Vector3 BuildPos = new Vector3();
         Vector3 BuildRot = new Vector3();

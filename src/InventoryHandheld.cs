@@ -32,7 +32,7 @@ public class InventoryHandheld : InventoryItem
         }
 
     }
-    public override void CheckKeys()
+    public virtual void CheckKeys()
     {
         if (Automatic == -1)
         {
@@ -70,7 +70,7 @@ public class InventoryHandheld : InventoryItem
         }
 
     }
-    public override void FirePrimary()
+    public virtual void FirePrimary()
     {
 
 

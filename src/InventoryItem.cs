@@ -41,17 +41,17 @@ public class InventoryItem : BasicFunctions
     {
     }
 
-    public override void SetOwner(PlayerMechanics Player)
+    public virtual void SetOwner(PlayerMechanics Player)
     {
         Owner = Player;
     }
 
-    public override void Active()
+    public virtual void Active()
     {
         isActive = true;
     }
 
-    public override void Inactive()
+    public virtual void Inactive()
     {
         isActive = false;
     }

@@ -59,7 +59,7 @@ public class WorldBlock : WorldItem
 		if (PickupCount > 0) GetPickedUp(User);
 	}
 	[RPC]
-	public override void BeGhost()
+	public virtual void BeGhost()
 	{
 		renderer.material = (Material)(Resources.Load("Materials/Ghost", typeof(Material)));
 		foreach (Transform g in GetComponentsInChildren(typeof(Transform)))
@@ -82,7 +82,7 @@ public class WorldBlock : WorldItem
 		isGhost = true;
 	}
 	[RPC]
-	public override void OnTriggerStay(Collider other)
+	public virtual void OnTriggerStay(Collider other)
 	{
 		if (isGhost)
 		{
@@ -98,7 +98,7 @@ public class WorldBlock : WorldItem
 		}
 	}
 	[RPC]
-	public override void OnTriggerExit(Collider other)
+	public virtual void OnTriggerExit(Collider other)
 	{
         if (isGhost)
 		{
@@ -127,7 +127,7 @@ public class WorldBlock : WorldItem
 		BecomePickup();
 	}
 	[RPC]
-	public override void CheckIntegrity()
+	public virtual void CheckIntegrity()
 	{
         if (PickupCount > 0)
         {
@@ -219,7 +219,7 @@ public class WorldBlock : WorldItem
         
 	}
 	[RPC]
-	public override void TraceFaces()
+	public virtual void TraceFaces()
 	{
 		BasicFunctions.TraceObject Hit = null;
 		Ray Ray = new Ray();
@@ -338,7 +338,7 @@ public class WorldBlock : WorldItem
 	/// every visited block and CurrentLinks the next ring; it stops when a ring is empty or holds a
 	/// grounded block.
 	/// </summary>
-	public override void FindGround()
+	public virtual void FindGround()
 	{
         Debug.Log("BEGINING FINDGROUND === === ===");
 		for (int i = 0; i < GroundLinks.Count; i++)

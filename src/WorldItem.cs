@@ -20,7 +20,7 @@ public class WorldItem : BasicFunctions
 		
 	}
 	[RPC]
-	public override void GetPickedUp(PlayerMechanics User)
+	public virtual void GetPickedUp(PlayerMechanics User)
 	{
         if(!(LastTry <= 0)) return;
 		if(User.AddInventory(MyInventoryItem)) PickupCount--;
@@ -31,7 +31,7 @@ public class WorldItem : BasicFunctions
 
 	}
 	[RPC]
-	public override void BecomePickup()
+	public virtual void BecomePickup()
 	{
 		
 		PickupCount = 1;

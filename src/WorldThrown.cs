@@ -19,7 +19,7 @@ public class WorldThrown : WorldItem
 
 		}
 	}
-	public override void OnCollisionEnter(Collision Col)
+	public virtual void OnCollisionEnter(Collision Col)
 	{
 		
 		
