@@ -100,6 +100,41 @@ public class PlayerMechanics : BasicFunctions {
 		}
 	}
 	
+	/// <summary>
+	/// Adds one of the inventory item prefab Item to the quick bar: onto the first stack of the same
+	/// ItemName below its MaxStack, else into the first empty slot. Returns false when all ten slots
+	/// are taken, so the world item stays where it lies.
+	/// </summary>
+	public virtual bool AddInventory (Transform Item) {
+		InventoryItem ItemScript = Item.GetComponent (typeof (InventoryItem)) as InventoryItem;
+		for (int i = 1; i < 11; i++){
+			if (QuickBar[i].Count != 0 && QuickBar[i].QScript.ItemName == ItemScript.ItemName && QuickBar[i].Count < QuickBar[i].QScript.MaxStack) {
+				QuickBar[i].Count++;
+				return true;
+			}
+		}
+		for (int i = 1; i < 11; i++){
+			if (QuickBar[i].Count == 0 ) {
+				// Held as a child of the camera: a handheld at its RelativePos in the camera's space,
+				// anything else at the camera, facing the camera's way.
+				Transform Cam = Camera.main.transform;
+				Vector3 Pos = Cam.position;
+				if (ItemScript is InventoryHandheld) Pos = Cam.TransformPoint ((ItemScript as InventoryHandheld).RelativePos);
+				QuickBar[i].QItem = Instantiate (Item, Pos, Cam.rotation) as Transform;
+				QuickBar[i].QItem.parent = Cam;
+				// The icon is a second copy, which OnGUI places on the quick bar.
+				QuickBar[i].QIcon = Instantiate (Item) as Transform;
+				QuickBar[i].QIcon.localScale = new Vector3 (ItemScript.IconSize, ItemScript.IconSize, ItemScript.IconSize);
+				QuickBar[i].QScript = QuickBar[i].QItem.GetComponent (typeof (InventoryItem)) as InventoryItem;
+				QuickBar[i].QScript.SetOwner (this);
+				QuickBar[i].Count = 1;
+				if (Active == i ) QuickBar[i].QScript.Active ();
+				return true;
+			}
+		}
+		return false;
+	}
+	
 	public virtual void UseItem () {
 		// Only hits within UseRange of the camera are considered; the first BasicFunctions on the
 		// hit object receives this player.
