@@ -125,11 +125,8 @@ public static class Example
 		item.transform.parent = prefabs;
 		item.AddComponent(typeof(Renderer));
 		I inventory = (I)item.AddComponent(typeof(I));
-		GameObject world = new GameObject(name);
+		GameObject world = Body(name, Vector3.zero);
 		world.transform.parent = prefabs;
-		world.AddComponent(typeof(BoxCollider));
-		((Rigidbody)world.AddComponent(typeof(Rigidbody))).isKinematic = true;
-		world.AddComponent(typeof(Renderer));
 		W script = (W)world.AddComponent(typeof(W));
 		script.ItemName = inventory.ItemName = name;
 		script.MyInventoryItem = item.transform;
@@ -196,13 +193,20 @@ public static class Example
 	// A BlockScript block: an ItemBase whose ActionScript is its BlockScript.
 	static BlockScript OlderBlock (string name, Vector3 position)
 	{
+		GameObject g = Body(name, position);
+		BlockScript block = (BlockScript)g.AddComponent(typeof(BlockScript));
+		((ItemBase)g.AddComponent(typeof(ItemBase))).ActionScript = block;
+		return block;
+	}
+
+	// A one-unit box with a kinematic Rigidbody and a Renderer, as world items and blocks have.
+	static GameObject Body (string name, Vector3 position)
+	{
 		GameObject g = new GameObject(name);
 		g.transform.position = position;
 		g.AddComponent(typeof(BoxCollider));
 		((Rigidbody)g.AddComponent(typeof(Rigidbody))).isKinematic = true;
 		g.AddComponent(typeof(Renderer));
-		BlockScript block = (BlockScript)g.AddComponent(typeof(BlockScript));
-		((ItemBase)g.AddComponent(typeof(ItemBase))).ActionScript = block;
-		return block;
+		return g;
 	}
 }

@@ -58,7 +58,6 @@ namespace UnityEngine
 			if (activeInHierarchy) Host.Wake(this);
 			return c;
 		}
-		public T AddComponent<T> () where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component GetComponent (Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
 		public T GetComponent<T> () where T : Component { return (T)GetComponent(typeof(T)); }
 		internal IEnumerable<GameObject> Hierarchy () { return new[] { this }.Concat(transform.children.SelectMany(t => t.gameObject.Hierarchy())); }
@@ -78,7 +77,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return owner; } }
 		public Transform transform { get { return owner.transform; } }
 		public override string name { get { return owner.name; } set { owner.name = value; } }
-		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 		public Component GetComponent (Type type) { return owner.GetComponent(type); }
 		public T GetComponent<T> () where T : Component { return owner.GetComponent<T>(); }
 		public Component[] GetComponentsInChildren (Type type) { return owner.GetComponentsInChildren(type); }

@@ -22,8 +22,9 @@ namespace UnityEngine
 			Vector3 ax = q * new Vector3(h.x, 0, 0), ay = q * new Vector3(0, h.y, 0), az = q * new Vector3(0, 0, h.z);
 			extents = new Vector3(Math.Abs(ax.x) + Math.Abs(ay.x) + Math.Abs(az.x), Math.Abs(ax.y) + Math.Abs(ay.y) + Math.Abs(az.y), Math.Abs(ax.z) + Math.Abs(ay.z) + Math.Abs(az.z));
 		}
-		// Whether the two bounding boxes overlap by more than margin (touching counts with a
-		// negative margin).
+		// Whether the two bounding boxes overlap by more than margin; a negative margin counts
+		// boxes that touch or lie that close. Triggers count touching, as Unity's contact offset
+		// does, which is why ghosts shrink their boxes.
 		internal bool Overlaps (Collider other, float margin)
 		{
 			Vector3 c1, e1, c2, e2;
@@ -110,7 +111,6 @@ namespace UnityEngine
 		public Collider collider;
 		public Vector3 point, normal;
 		public float distance;
-		public Transform transform { get { return collider.transform; } }
 	}
 
 	public struct LayerMask
