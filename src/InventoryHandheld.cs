@@ -53,9 +53,8 @@ public class InventoryHandheld : InventoryItem
             if (Input.GetAxis("Primary") == 1)
             {
 
-                // Time is added a second time below, so while the button is held the timer
-                // advances twice as fast. While released it keeps growing, which lets the first
-                // press fire at once.
+                // Time is added once a frame, held or not. While released it keeps growing, which
+                // lets the first press fire at once.
                 FireTime = FireTime + Time.deltaTime;
 
                 if (FireTime >= Automatic)
@@ -65,8 +64,10 @@ public class InventoryHandheld : InventoryItem
                 }
 
             }
-
-            FireTime = FireTime + Time.deltaTime;
+            else
+            {
+                FireTime = FireTime + Time.deltaTime;
+            }
         }
 
     }

@@ -203,10 +203,12 @@ public class MechanicsTests : Play
 		Frames(10);
 		Hold("Primary", 0);
 		Assert.Equal(1, Log.ToString().Split('\n').Count(l => l.StartsWith("Changed block name")));
-		tool.Automatic = 0.1f;
+		// Carried a while released, it fires at once when held, then once each five frames.
+		tool.Automatic = 0.09f;
+		Frames(60);
 		Hold("Primary", 1);
 		Frames(40);
-		Assert.True(Log.ToString().Split('\n').Count(l => l.StartsWith("Changed block name")) > 3);
+		Assert.Equal(1 + 9, Log.ToString().Split('\n').Count(l => l.StartsWith("Changed block name")));
 	}
 
 	[Fact]
