@@ -12,11 +12,12 @@ public class LinkTool : SpecialTool
 	public override void UseTool (GameObject User, GameObject HitObject, Vector3 HitLoc, Vector3 HitNormal)
 	{
 		ToolScript ThisToolScript = (ToolScript)gameObject.GetComponent(typeof(ToolScript));
+		if (HitObject == null) return;
 		float Dif = Vector3.Distance(User.transform.position, HitObject.transform.position);
 		if (Dif <= ThisToolScript.Range)
 		{
 			// Now we check if we hit an interactable object, if no, cancel
-			if (HitObject != null && ((ItemBase)HitObject.GetComponent(typeof(ItemBase))).InteractScript != null)
+			if (HitObject != null && HitObject.GetComponent(typeof(ItemBase)) != null && ((ItemBase)HitObject.GetComponent(typeof(ItemBase))).InteractScript != null)
 			{
 				StoredLink = HitObject;
 				Debug.Log("Stored A link");
@@ -29,6 +30,7 @@ public class LinkTool : SpecialTool
 		ToolScript ThisToolScript = (ToolScript)gameObject.GetComponent(typeof(ToolScript));
 		ItemBase Base = null;
 		List<GameObject> Links = new List<GameObject>();
+		if (HitObject == null) return;
 		float Dif = Vector3.Distance(User.transform.position, HitObject.transform.position);
 		if (Dif <= ThisToolScript.Range)
 		{

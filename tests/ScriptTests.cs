@@ -81,6 +81,10 @@ public class ScriptTests : Play
 	public void LinkToolLinksTheStoredItem ()
 	{
 		GameObject a = Find("Switch A"), b = Find("Switch B");
+		// Nothing aimed at, or land that is no item, is passed over.
+		Linker.UseTool(Player, null, Vector3.zero, Vector3.zero);
+		Linker.UseAltTool(Player, null, Vector3.zero, Vector3.zero);
+		Linker.UseTool(Player, Find("Land"), Vector3.zero, Vector3.zero);
 		Linker.UseTool(Player, a, Vector3.zero, Vector3.zero);
 		Linker.UseAltTool(Player, b, Vector3.zero, Vector3.zero);
 		Assert.Equal(new[] { a }, Find<ItemBase>("Switch B").Links);
