@@ -88,7 +88,7 @@ public class PlayerScript : MonoBehaviour {
 		if (ActiveItem != null ){
 			// Template items get a fresh instance each time they are selected and become the Ghost
 			// preview for building.
-			if ((ActiveItem.Item.GetComponent (typeof (ItemBase)) as ItemBase ).IsTemplate ){
+			if (ActiveItem.Item != null && (ActiveItem.Item.GetComponent (typeof (ItemBase)) as ItemBase ).IsTemplate ){
 				ActiveItem.RealItem = (Instantiate (ActiveInventory[NewSlot].Item , transform.position , transform.rotation) as Transform).gameObject;
 				Ghost = ActiveItem.RealItem ;
 			}else if (ActiveInventory[NewSlot].RealItem == null ){
@@ -110,8 +110,9 @@ public class PlayerScript : MonoBehaviour {
 		Ray MyRay = Camera.main.ScreenPointToRay (Mid);
 		//create reference for later
 		RaycastHit HitInfo = new RaycastHit();
-		// Unlike CameraTrace, this ray has no length or layer limit; when nothing is hit the
-		// previous HitObject and HitLoc are kept.
+		// Unlike CameraTrace, this ray has no length or layer limit; when nothing is hit
+		// HitObject stays null.
+		HitObject = null;
 		if (Physics.Raycast (MyRay.origin,MyRay.direction, out HitInfo)) {
 			HitObject = HitInfo.collider.gameObject;
 			HitLoc = HitInfo.point ;

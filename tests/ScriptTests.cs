@@ -16,6 +16,7 @@ public class ScriptTests : Play
 	class Recorder : ActionBase
 	{
 		public List<string> Calls = new List<string>();
+		public override void BecomeActive (PlayerScript Owner) { Calls.Add("Active"); }
 		public override void FirePrimary () { Calls.Add("Primary"); }
 		public override void FireSecondary () { Calls.Add("Secondary"); }
 		public override void FireTertiary () { Calls.Add("Tertiary"); }
@@ -42,6 +43,13 @@ public class ScriptTests : Play
 		Assert.True(Script.Ghost == null);
 		Press("Act1");
 		Assert.NotNull(Script.Ghost);
+		// An entry with an instance and no prefab, which Start keeps, is selected as it is.
+		GameObject held = new GameObject("Held");
+		Recorder recorder = (Recorder)held.AddComponent(typeof(Recorder));
+		((ItemBase)held.AddComponent(typeof(ItemBase))).ActionScript = recorder;
+		Script.ActiveInventory[2] = new StoredItem { RealItem = held };
+		Press("Act3");
+		Assert.Equal(new[] { "Active" }, recorder.Calls);
 	}
 
 	[Fact]
@@ -64,6 +72,10 @@ public class ScriptTests : Play
 		Press("Use");
 		Assert.Contains("Switch A was activated by Player", Log.ToString());
 		Assert.Contains("Switch B was activated by Player", Log.ToString());
+		// Use on the empty sky then reaches nothing.
+		Look(0, 4);
+		Press("Use");
+		Assert.Equal(1, Log.ToString().Split('\n').Count(l => l.StartsWith("Switch A was activated")));
 	}
 
 	[Fact]
