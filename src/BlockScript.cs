@@ -402,6 +402,7 @@ public class BlockScript : ActionBase
     public override void BecomeInactive()
     {
         Debug.Log("Deactivateing");
+        Destroy(Pivot);
         Destroy(this.gameObject);
     }
 

@@ -35,6 +35,7 @@ public class ScriptTests : Play
 		AssertNear(new Vector3(0, 1, 1), Find("Pivot(Clone)").transform.position);
 		Press("Act2");
 		Assert.True(ghost == null);
+		Assert.Null(Find("Pivot(Clone)"));
 		GameObject tool = Tool;
 		Assert.NotNull(tool);
 		Press("Act1");
