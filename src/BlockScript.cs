@@ -152,7 +152,7 @@ public class BlockScript : ActionBase
         if (!Grounded)
         {
             // Returns as soon as any linked block is grounded. RemoveAt inside the loop shifts the
-            // next entry into index i, so that entry is skipped this pass.
+            // next entry into index i, so i steps back to check that entry too.
             for (int i = 0; i < GroundLinks.Count; i++)
             {
                 if (GroundLinks[i] != null)
@@ -165,6 +165,7 @@ public class BlockScript : ActionBase
                 else
                 {
                     GroundLinks.RemoveAt(i);
+                    i--;
                 }
             }
             
@@ -224,6 +225,7 @@ public class BlockScript : ActionBase
             {
                 MyList[i] = null;
                 MyList.RemoveAt(i);
+                i--;
             }
         }
     }
@@ -376,11 +378,12 @@ public class BlockScript : ActionBase
         ((BoxCollider)this.GetComponent(typeof(BoxCollider))).isTrigger = true;
         this.gameObject.tag = "Ghost";
         this.gameObject.renderer.material = GhostMat;
-        // GetComponentsInChildren includes this object's own Transform, so the root is shrunk a
-        // second time. Every child must have a BoxCollider and a renderer, or the cast fails on
-        // null.
+        // GetComponentsInChildren includes this object's own Transform, which is skipped so the
+        // root is shrunk only once. Every child must have a BoxCollider and a renderer, or the
+        // cast fails on null.
         foreach (Transform Child in this.GetComponentsInChildren(typeof(Transform)))
         {
+            if (Child == this.transform) continue;
             Child.gameObject.layer = 2;
             Vector3 ChildSize = ((BoxCollider)Child.gameObject.GetComponent(typeof(BoxCollider))).size;
             ChildSize.x -= .01f;

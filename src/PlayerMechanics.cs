@@ -220,9 +220,8 @@ public class PlayerMechanics : BasicFunctions {
 		Ray MyRay = Camera.main.ScreenPointToRay (Mid);
 		//create reference for later
 		RaycastHit HitInfo = new RaycastHit();
-		// The passed Mask is OR-ed into the exclusion mask, adding layers rather than restricting
-		// the trace to them.
-		if (Physics.Raycast (MyRay.origin,MyRay.direction, out HitInfo, Length , Mask | ~( 1 << LayerMask.NameToLayer ("Player") | 1 << LayerMask.NameToLayer ("Ignore Raycast") )) ) {
+		// The trace is kept to the passed Mask's layers, still skipping Player and Ignore Raycast.
+		if (Physics.Raycast (MyRay.origin,MyRay.direction, out HitInfo, Length , Mask & ~( 1 << LayerMask.NameToLayer ("Player") | 1 << LayerMask.NameToLayer ("Ignore Raycast") )) ) {
 			Result.HitObject = HitInfo.collider.gameObject;
 			Result.HitLoc = HitInfo.point ;
 			Result.HitNormal = HitInfo.normal ;

@@ -164,8 +164,8 @@ public class PlayerScript : MonoBehaviour {
 	}
 	
 	public virtual void OnGUI () {
-		// Color takes 0 to 1 components, so these values clamp to full white-yellow.
-		GUI.color = new Color (255,210,0);
+		// Color takes 0 to 1 components, so the orange of 255, 210, 0 is given in 255ths.
+		GUI.color = new Color (255/255f,210/255f,0);
 		// Four 8-pixel bars sit 5 pixels plus ReticuleError from the centre, so a larger error
 		// spreads the cross.
 		GUI.DrawTexture (new Rect (Screen.width /2 - 4 + 5 + ReticuleError , Screen.height/2 -1 ,8,2) , MyTexture);

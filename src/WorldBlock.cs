@@ -224,10 +224,11 @@ public class WorldBlock : WorldItem
 		BasicFunctions.TraceObject Hit = null;
 		Ray Ray = new Ray();
 		float BoxSize = 0;
-		// Both arrays are cleared before the pickup check, so a block that has become a pickup
-		// always reports no faces and no neighbour can count it as a link.
+		// Both arrays and SpecialFace are cleared before the pickup check, so a block that has
+		// become a pickup always reports no faces and no neighbour can count it as a link.
 		Faces = new GameObject[6];
 		InvertedFaces = new GameObject[6];
+		SpecialFace = null;
 		if (PickupCount > 0) return;
 		// Each outward trace runs from the centre of mass for half the box size plus 0.1, so with
 		// a size.y of 2 it reaches 1.1 units and catches anything touching the bottom face.
@@ -322,8 +323,7 @@ public class WorldBlock : WorldItem
 			InvertedFaces[5] = Hit.HitObject;
 		}
 		
-		// SpecialFace is set here but never cleared, so once a block has touched terrain below it,
-		// it stays grounded for every later check.
+		// SpecialFace is the terrain found straight below on this trace, which grounds the block.
 		Ray = new Ray(transform.TransformPoint(rigidbody.centerOfMass), -transform.up);
 		BoxSize = (((BoxCollider)(GetComponent(typeof(BoxCollider)))).size.y / 2) + 0.1f;
 		Hit = Trace(Ray.origin, Ray.direction, BoxSize, 1 << LayerMask.NameToLayer("Terrain"));
