@@ -17,7 +17,7 @@ public class LinkTool : SpecialTool
 		if (Dif <= ThisToolScript.Range)
 		{
 			// Now we check if we hit an interactable object, if no, cancel
-			if (HitObject != null && HitObject.GetComponent(typeof(ItemBase)) != null && ((ItemBase)HitObject.GetComponent(typeof(ItemBase))).InteractScript != null)
+			if (HitObject.GetComponent(typeof(ItemBase)) != null && ((ItemBase)HitObject.GetComponent(typeof(ItemBase))).InteractScript != null)
 			{
 				StoredLink = HitObject;
 				Debug.Log("Stored A link");
