@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 // This operates similarly to an 'abstract' superclass, it is our base for all tools, and we'll get carious ones inheriting from this.
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 public class BasicFunctions : MonoBehaviour
 {
@@ -64,7 +63,7 @@ public class BasicFunctions : MonoBehaviour
 	public virtual void Die ()
 	{
 		// The default only logs, so subclasses override this to act on death.
-		Debug.Log(RuntimeServices.op_Addition(gameObject, " Has died but no death code has been set!"));
+		Debug.Log(gameObject + " Has died but no death code has been set!");
 	}
 
 	public virtual float NegateZero (float InValue)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 public class DebugTool : InventoryHandheld
 {
@@ -16,8 +15,8 @@ public class DebugTool : InventoryHandheld
 			{
 				// Names run Block5, Block10, Block15 and so on, and the counter only advances when
 				// a block is actually renamed.
-				Result.name = RuntimeServices.op_Addition("Block", NewName);
-				Debug.Log(RuntimeServices.op_Addition("Changed block name to ", Result.name));
+				Result.name = "Block" + NewName;
+				Debug.Log("Changed block name to " + Result.name);
 				NewName += 5;
 			}
 		}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 // Smooth follow script attached to camera
 [AddComponentMenu("Camera-Control/Smooth Follow")]

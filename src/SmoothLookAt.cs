@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 [AddComponentMenu("Camera-Control/Smooth Look At")]
 public class SmoothLookAt : MonoBehaviour

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 // This is an empty special tool, should be extended by all.
 public class SpecialTool : MonoBehaviour
