@@ -398,7 +398,7 @@ public class BlockScript : ActionBase
 
 
         }
-        Pivot = (GameObject)((Transform)Instantiate(PivotTemplate, BuildPos, this.BuildRot)).gameObject;
+        Pivot = ((Transform)Instantiate(PivotTemplate, BuildPos, this.BuildRot)).gameObject;
         Pivot.tag = "Ghost";
     }
 

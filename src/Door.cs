@@ -41,7 +41,7 @@ public class Door : WorldBlock
     [RPC]
     public override void BecomePickup()
     {
-        (((BoxCollider)this.gameObject.GetComponent(typeof(BoxCollider)))).isTrigger = false;
+        ((BoxCollider)this.gameObject.GetComponent(typeof(BoxCollider))).isTrigger = false;
         base.BecomePickup();
     }
 }

@@ -42,7 +42,7 @@ public class InventoryBlock : InventoryItem
                 }
                 else
                 {
-                    AudioSource.PlayClipAtPoint((AudioClip)(AudioClip)Resources.Load("Sounds/StoneBlock", typeof(AudioClip)), this.transform.position);
+                    AudioSource.PlayClipAtPoint((AudioClip)Resources.Load("Sounds/StoneBlock", typeof(AudioClip)), this.transform.position);
                 }
                 // The item goes inactive, which destroys the ghost and pivot, before the last item
                 // of the stack is removed.
@@ -68,7 +68,7 @@ public class InventoryBlock : InventoryItem
         
         this.Ghost = (Transform)Network.Instantiate(MyWorldItem, this.transform.position, Quaternion.identity, 0);
         ((WorldBlock)this.Ghost.GetComponent(typeof(WorldBlock))).BeGhost();
-        Pivot = (Transform)Network.Instantiate((Transform)Resources.Load("Pivot", typeof(Transform)), this.transform.position, this.transform.rotation, 0);
+        Pivot = (Transform)Network.Instantiate(Resources.Load("Pivot", typeof(Transform)), this.transform.position, this.transform.rotation, 0);
         
     }
     public override void Inactive()
@@ -95,7 +95,7 @@ public class InventoryBlock : InventoryItem
         {
             Ghost = (Transform)Network.Instantiate(MyWorldItem, this.transform.position, Quaternion.identity, 0);
             ((WorldBlock)this.Ghost.GetComponent(typeof(WorldBlock))).BeGhost();
-            Pivot = (Transform)Network.Instantiate((Transform)Resources.Load("Pivot", typeof(Transform)), this.transform.position, this.transform.rotation, 0);
+            Pivot = (Transform)Network.Instantiate(Resources.Load("Pivot", typeof(Transform)), this.transform.position, this.transform.rotation, 0);
         }
         // Uses the same snapping as BlockScript: Secondary picks the cell behind the hit surface,
         // a 0.1 nudge is added along the normal, then the result rounds to whole units or half
@@ -125,7 +125,7 @@ public class InventoryBlock : InventoryItem
         }
         else
         {
-            Pivot = (Transform)Network.Instantiate((Transform)Resources.Load("Pivot", typeof(Transform)), Ghost.position, this.transform.rotation, 0);
+            Pivot = (Transform)Network.Instantiate(Resources.Load("Pivot", typeof(Transform)), Ghost.position, this.transform.rotation, 0);
         }
         // With no hit, the ghost is hidden and placement is refused for this frame.
         if (HitBlock.HitObject == null)

@@ -11,9 +11,9 @@ public class InventoryHandheld : InventoryItem
     public InventoryHandheld()
     {
 
-        this.RelativePos.x = (float)1;
-        this.RelativePos.y = (float).5;
-        this.RelativePos.z = (float).5;
+        this.RelativePos.x = 1;
+        this.RelativePos.y = .5f;
+        this.RelativePos.z = .5f;
 
 
         // Automatic = -1 means one shot per press. Any other value is the number of seconds
