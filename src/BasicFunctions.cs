@@ -80,7 +80,6 @@ public class BasicFunctions : MonoBehaviour
 		Redirect Result = null;
 		TraceObject Trace = new TraceObject();
 		RaycastHit CastHit = new RaycastHit();
-		TraceObject res;
 		if (Physics.Raycast(Start, Direction, out CastHit, Length))
 		{
 			Trace.HitObject = CastHit.collider.gameObject;
@@ -94,13 +93,12 @@ public class BasicFunctions : MonoBehaviour
 				// the collider actually struck.
 				Trace.HitObject = Result.DirectTo;
 			}
-			res = Trace;
+			return Trace;
 		}
 		else
 		{
-			res = null;
+			return null;
 		}
-		return res;
 	}
 
 	public virtual TraceObject Trace (Vector3 Start, Vector3 Direction, float Length, LayerMask Mask)
@@ -108,7 +106,6 @@ public class BasicFunctions : MonoBehaviour
 		Redirect Result = null;
 		TraceObject Trace = new TraceObject();
 		RaycastHit CastHit = new RaycastHit();
-		TraceObject res;
 		// Same as the overload above, but only layers set in Mask are tested.
 		if (Physics.Raycast(Start, Direction, out CastHit, Length, Mask.value))
 		{
@@ -121,13 +118,12 @@ public class BasicFunctions : MonoBehaviour
 			{
 				Trace.HitObject = Result.DirectTo;
 			}
-			res = Trace;
+			return Trace;
 		}
 		else
 		{
-			res = null;
+			return null;
 		}
-		return res;
 	}
 	[Serializable]
 	public class TraceObject

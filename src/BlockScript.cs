@@ -130,16 +130,12 @@ public class BlockScript : ActionBase
 
     public virtual void GetFaces()
     {
-       
-
-        int TheWalls = 0;
         TouchingFaces.Clear();
         TraceAll();
         for (int i = 0;i < HitAll.Length;i++)
         {
             if (HitAll[i] != null)
             {
-                TheWalls++;
                 TouchingFaces.Add(HitAll[i]);
             }
         }

@@ -62,11 +62,10 @@ public class ItemBase : MonoBehaviour
     /// </summary>
     public virtual void GetHit(float Dammage, DamageType HurtType)
     {
-        float RemainingDmg = Dammage;
         BlockScript FirstBlock;
         if (CanHurt)
         {
-            Health -= RemainingDmg;
+            Health -= Dammage;
             if (CanDie)
             {
                 if (Health <= 0)

@@ -308,9 +308,8 @@ public class PlayerMechanics : BasicFunctions {
 		}
 		for (int i = 1; i < 11; i++){ //display quickbar
 			GUI.backgroundColor = Color.blue;
-			float Transparent = .75f;
 			Color Hmm = GUI.color;
-			Hmm.a = Transparent;
+			Hmm.a = .75f;
 			GUI.color  = Hmm;
 			if (Active == i ) GUI.backgroundColor = Color.yellow;
 			// A nonzero Count means QIcon is set, since Clear nulls both together.
