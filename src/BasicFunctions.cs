@@ -50,9 +50,9 @@ public class BasicFunctions : MonoBehaviour
 		}
 	}
 
-	public virtual void Heal (float Ammount)
+	public virtual void Heal (float Amount)
 	{
-		Health += Ammount;
+		Health += Amount;
 		// Overflow is clamped to MaxHealth. A negative amount lowers Health but never calls Die.
 		if (!(Health <= MaxHealth))
 		{
@@ -77,23 +77,23 @@ public class BasicFunctions : MonoBehaviour
 	/// </summary>
 	public virtual TraceObject Trace (Vector3 Start, Vector3 Direction, float Length)
 	{
-		Redirect Result = null;
-		TraceObject Trace = new TraceObject();
+		Redirect ScriptRef = null;
+		TraceObject Result = new TraceObject();
 		RaycastHit CastHit = new RaycastHit();
 		if (Physics.Raycast(Start, Direction, out CastHit, Length))
 		{
-			Trace.HitObject = CastHit.collider.gameObject;
-			Trace.HitLoc = CastHit.point;
-			Trace.HitNormal = CastHit.normal;
+			Result.HitObject = CastHit.collider.gameObject;
+			Result.HitLoc = CastHit.point;
+			Result.HitNormal = CastHit.normal;
 			// We'll convert to a redirection, cause sometimes you have interactscripts in components, etc.
-			Result = (Redirect)(Trace.HitObject.GetComponent(typeof(Redirect)));
-			if (Result != null)
+			ScriptRef = (Redirect)(Result.HitObject.GetComponent(typeof(Redirect)));
+			if (ScriptRef != null)
 			{
 				// HitObject becomes the redirect target, while HitLoc and HitNormal stay those of
 				// the collider actually struck.
-				Trace.HitObject = Result.DirectTo;
+				Result.HitObject = ScriptRef.DirectTo;
 			}
-			return Trace;
+			return Result;
 		}
 		else
 		{
@@ -103,22 +103,22 @@ public class BasicFunctions : MonoBehaviour
 
 	public virtual TraceObject Trace (Vector3 Start, Vector3 Direction, float Length, LayerMask Mask)
 	{
-		Redirect Result = null;
-		TraceObject Trace = new TraceObject();
+		Redirect ScriptRef = null;
+		TraceObject Result = new TraceObject();
 		RaycastHit CastHit = new RaycastHit();
 		// Same as the overload above, but only layers set in Mask are tested.
 		if (Physics.Raycast(Start, Direction, out CastHit, Length, Mask.value))
 		{
-			Trace.HitObject = CastHit.collider.gameObject;
-			Trace.HitLoc = CastHit.point;
-			Trace.HitNormal = CastHit.normal;
+			Result.HitObject = CastHit.collider.gameObject;
+			Result.HitLoc = CastHit.point;
+			Result.HitNormal = CastHit.normal;
 			// We'll convert to a redirection, cause sometimes you have interactscripts in components, etc.
-			Result = (Redirect)(Trace.HitObject.GetComponent(typeof(Redirect)));
-			if (Result != null)
+			ScriptRef = (Redirect)(Result.HitObject.GetComponent(typeof(Redirect)));
+			if (ScriptRef != null)
 			{
-				Trace.HitObject = Result.DirectTo;
+				Result.HitObject = ScriptRef.DirectTo;
 			}
-			return Trace;
+			return Result;
 		}
 		else
 		{

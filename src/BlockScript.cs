@@ -177,15 +177,15 @@ public class BlockScript : ActionBase
     /// </summary>
     public virtual void ExpandSearch()
     {
-        int Expandions = 0;
+        int Expansions = 0;
         for (int i = 0; i < GroundLinks.Count; i++)
         {
             GroundLinks[i].GetFaces();
             // Returns how many of the list's blocks were new, so zero means the search has stopped
             // growing.
-            Expandions += AddToList(GroundLinks[i].TouchingFaces, GroundLinks);
+            Expansions += AddToList(GroundLinks[i].TouchingFaces, GroundLinks);
         }
-        if (Expandions > 0)
+        if (Expansions > 0)
         {
             GetGround();
         }
@@ -201,16 +201,16 @@ public class BlockScript : ActionBase
     /// </summary>
     public virtual int AddToList(List<BlockScript> ListToAdd, List<BlockScript> MyList)
     {
-        int wat = 0;
+        int Added = 0;
         for (int i = 0; i < ListToAdd.Count; i++)
         {
             if(!MyList.Contains(ListToAdd[i]) && ListToAdd[i] != null)
             {
                 MyList.Add(ListToAdd[i]);
-                wat++;
+                Added++;
             }
         }
-        return wat;
+        return Added;
     }
 
     public virtual void CleanList(List<BlockScript> MyList)

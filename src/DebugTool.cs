@@ -6,11 +6,11 @@ public class DebugTool : InventoryHandheld
 
 	public override void FirePrimary ()
 	{
-		BasicFunctions.TraceObject HitObject = Owner.CameraTrace(10);
+		BasicFunctions.TraceObject HitResult = Owner.CameraTrace(10);
 		WorldBlock Result = null;
-		if (HitObject.HitObject != null)
+		if (HitResult.HitObject != null)
 		{
-			Result = (WorldBlock)HitObject.HitObject.GetComponent(typeof(WorldBlock));
+			Result = (WorldBlock)HitResult.HitObject.GetComponent(typeof(WorldBlock));
 			if (Result != null)
 			{
 				// Names run Block5, Block10, Block15 and so on, and the counter only advances when

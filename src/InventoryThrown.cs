@@ -13,8 +13,8 @@ public class InventoryThrown : InventoryHandheld
     {
         // The spawn is networked and launched along its own forward direction, and one item is
         // then taken from the active quick bar stack.
-        Transform Thing = (Transform)Network.Instantiate(MyWorldItem,this.transform.position,this.transform.rotation,0);
-        Thing.rigidbody.AddForce(Thing.forward * LaunchSpeed);
+        Transform Thrown = (Transform)Network.Instantiate(MyWorldItem,this.transform.position,this.transform.rotation,0);
+        Thrown.rigidbody.AddForce(Thrown.forward * LaunchSpeed);
         Owner.QuickBar[Owner.Active].Remove();
     }
 }

@@ -36,7 +36,7 @@ public class ItemBase : MonoBehaviour
     }
     public virtual void Interact(GameObject User)
     {
-        ItemBase tempItem = null;
+        ItemBase LinkedItem = null;
         if (!this.IsDrop) 
         {
             if (InteractScript != null)
@@ -45,11 +45,11 @@ public class ItemBase : MonoBehaviour
             }
             foreach (GameObject Link in this.Links)
             {
-                tempItem = (ItemBase)Link.GetComponent(typeof(ItemBase));
+                LinkedItem = (ItemBase)Link.GetComponent(typeof(ItemBase));
                 
-                if ((tempItem != null) && (tempItem.InteractScript != null))
+                if ((LinkedItem != null) && (LinkedItem.InteractScript != null))
                 {
-                    tempItem.InteractScript.Activate(User);
+                    LinkedItem.InteractScript.Activate(User);
                 }
             }
             
@@ -60,20 +60,20 @@ public class ItemBase : MonoBehaviour
     /// health. Items that can die leave neighbouring blocks to re-check their ground support, then
     /// either become a drop or are destroyed.
     /// </summary>
-    public virtual void GetHit(float Dammage, DamageType HurtType)
+    public virtual void GetHit(float Damage, DamageType HurtType)
     {
-        BlockScript FirstBlock;
+        BlockScript ThisBlock;
         if (CanHurt)
         {
-            Health -= Dammage;
+            Health -= Damage;
             if (CanDie)
             {
                 if (Health <= 0)
                 {
-                    FirstBlock = (BlockScript)this.GetComponent(typeof(BlockScript));
-                    if (FirstBlock != null)
+                    ThisBlock = (BlockScript)this.GetComponent(typeof(BlockScript));
+                    if (ThisBlock != null)
                     {
-                        FirstBlock.RemoveBlock();
+                        ThisBlock.RemoveBlock();
                     }
                     
 
@@ -94,7 +94,7 @@ public class ItemBase : MonoBehaviour
             }
         }
     }
-    public virtual void Repair(float Ammount)
+    public virtual void Repair(float Amount)
     {
     }
     public virtual void BecomeDrop()

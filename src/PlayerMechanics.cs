@@ -25,9 +25,9 @@ public class PlayerMechanics : BasicFunctions {
 		/// Same as Remove() but takes several at once; an amount larger than Count still clears the
 		/// slot because the test is Count &lt;= 0.
 		/// </summary>
-		public virtual void Remove (int ammount) {
+		public virtual void Remove (int Amount) {
 			if (QItem != null ) {
-				Count -= ammount;
+				Count -= Amount;
 				if (Count <= 0 ) {
 					QScript.Inactive();
 					Clear();
@@ -308,9 +308,9 @@ public class PlayerMechanics : BasicFunctions {
 		}
 		for (int i = 1; i < 11; i++){ //display quickbar
 			GUI.backgroundColor = Color.blue;
-			Color Hmm = GUI.color;
-			Hmm.a = .75f;
-			GUI.color  = Hmm;
+			Color GuiColor = GUI.color;
+			GuiColor.a = .75f;
+			GUI.color  = GuiColor;
 			if (Active == i ) GUI.backgroundColor = Color.yellow;
 			// A nonzero Count means QIcon is set, since Clear nulls both together.
 			if (QuickBar[i].Count != 0 ){

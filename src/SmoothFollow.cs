@@ -34,9 +34,9 @@ public class SmoothFollow : MonoBehaviour
 		// height, then faces it.
 		transform.position = target.position;
 		transform.position -= CurrentRotation * Vector3.forward * distance;
-		Vector3 _temp_position = transform.position;
-		_temp_position.y = CurrentHeight;
-		transform.position = _temp_position;
+		Vector3 Position = transform.position;
+		Position.y = CurrentHeight;
+		transform.position = Position;
 		transform.LookAt(target);
 	}
 }

@@ -11,11 +11,11 @@ public class WorldThrown : WorldItem
 	
 	public override void Update()
 	{
-		Vector3 target = rigidbody.velocity;
+		Vector3 Velocity = rigidbody.velocity;
 
-		if (!Hit && target != Vector3.zero)
+		if (!Hit && Velocity != Vector3.zero)
 		{
-			transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(target), Time.deltaTime * 100);
+			transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(Velocity), Time.deltaTime * 100);
 
 		}
 	}
@@ -23,7 +23,7 @@ public class WorldThrown : WorldItem
 	{
 		
 		
-		BasicFunctions Dmg = null;
+		BasicFunctions Struck = null;
 		Colliding = true;
 		// Only the first contact sticks and deals damage; later collisions do nothing.
 		if (!Hit)
@@ -39,8 +39,8 @@ public class WorldThrown : WorldItem
 			}
 			collider.isTrigger = !ShouldCol;
 			
-			Dmg = (BasicFunctions)Col.gameObject.GetComponent(typeof(BasicFunctions));
-			if(Dmg != null)Dmg.TakeDamage(Damage);
+			Struck = (BasicFunctions)Col.gameObject.GetComponent(typeof(BasicFunctions));
+			if(Struck != null)Struck.TakeDamage(Damage);
 
 		}
 		
