@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 21 to 23: cameras and timers, added to an object of the scene.
+// Cameras and timers, added to an object of the scene.
 public class CameraTests : Play
 {
 	public CameraTests () { Start(); }

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1 to 12: the player rig of PlayerMechanics.
+// The player rig of PlayerMechanics.
 public class MechanicsTests : Play
 {
 	public MechanicsTests () { Start(); }

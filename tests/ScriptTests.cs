@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 13 to 20: the player rig of PlayerScript.
+// The player rig of PlayerScript.
 public class ScriptTests : Play
 {
 	public ScriptTests () { Start("PlayerScript"); }
