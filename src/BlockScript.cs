@@ -326,8 +326,8 @@ public class BlockScript : ActionBase
     {
 
         Vector3 BuildPos = new Vector3();
-        Vector3 BuildRot = new Vector3();
-        BuildRot.y = 90;
+        Vector3 BuildTurn = new Vector3();
+        BuildTurn.y = 90;
         Debug.Log("BecomeingActive");
         CameraTrace();
         if (Input.GetAxis("Secondary") != 0)
@@ -357,7 +357,7 @@ public class BlockScript : ActionBase
         {
             // The scroll amount is scaled by 1/1000 and turned into a yaw around y, which gives a
             // small rotation per frame.
-            this.transform.Rotate(BuildRot * Input.GetAxis("Select") / 1000 * -1);
+            this.transform.Rotate(BuildTurn * Input.GetAxis("Select") / 1000 * -1);
             this.BuildRot = this.transform.rotation;
         }
         IsGhost = true;

@@ -86,8 +86,8 @@ public class InventoryBlock : InventoryItem
     public virtual Boolean PosGhost()
     {
         Vector3 BuildPos = new Vector3();
-        Vector3 BuildRot = new Vector3();
-        BuildRot.y = 90;
+        Vector3 BuildTurn = new Vector3();
+        BuildTurn.y = 90;
         BasicFunctions.TraceObject HitBlock = Owner.CameraTrace(Owner.PlaceRange);
 
         // Recreates the ghost and pivot if they were destroyed while the item is still active.
@@ -117,7 +117,7 @@ public class InventoryBlock : InventoryItem
             BuildPos.y = Mathf.Round((HitBlock.HitLoc.y + (HitBlock.HitNormal.y * .1f))*2.0f)/2.0f;
         }
         
-        Ghost.Rotate(BuildRot * Input.GetAxis("Select") / 1000 * -1);
+        Ghost.Rotate(BuildTurn * Input.GetAxis("Select") / 1000 * -1);
         Ghost.position = BuildPos;
         if (Pivot != null)
         {
